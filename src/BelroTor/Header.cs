@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace BelroTor
+{
+    public class Header
+    {
+        public const uint EncryptedId = 0xA94E2A52U;
+        public const int CVersion = 3;
+        /// <summary>
+        /// Size 20 is the sum of the fields: four 4-byte values plus two 2-byte shorts.
+        /// </summary>
+        public const int Size = 20;
+        public uint Identifier;
+        public int Version;
+        public int EntryCount;
+        public int TableSize;
+        public short TableItemsSize;
+        private short Unknown;
+
+        public Header()
+        {
+        }
+
+        public void Read(BinaryReader br)
+        {
+        }
+
+        public void Write(BinaryWriter bw)
+        {
+        }
+    }
+}

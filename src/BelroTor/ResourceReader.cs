@@ -1,0 +1,27 @@
+namespace BelroTor
+{
+    using System.IO;
+
+    public class ResourceReader
+    {
+        /// <summary>
+        /// RscMagicSwapped is RscMagic with its four bytes in reverse order.
+        /// </summary>
+        private const uint RscMagic = 0x52534305;
+        private const uint RscMagicSwapped = 0x05435352;
+        public uint ResourceId;
+
+        public void Read(BinaryReader br, out uint RSCFlags, out ResourceType type, out bool isResource)
+        {
+            // C# requires every out value to be assigned before returning.
+            RSCFlags = 0;
+            type = ResourceType.Generic;
+            isResource = false;
+        }
+
+        private static uint SwapBytes(uint a)
+        {
+            return 0;
+        }
+    }
+}
