@@ -25,10 +25,22 @@ namespace BelroTor
 
         public void Read(BinaryReader br)
         {
+            Identifier = br.ReadUInt32();
+            Version = br.ReadInt32();
+            EntryCount = br.ReadInt32();
+            TableSize = br.ReadInt32();
+            TableItemsSize = br.ReadInt16();
+            Unknown = br.ReadInt16();
         }
 
         public void Write(BinaryWriter bw)
         {
+            bw.Write(Identifier);
+            bw.Write(Version);
+            bw.Write(EntryCount);
+            bw.Write(TableSize);
+            bw.Write(TableItemsSize);
+            bw.Write(Unknown);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
@@ -17,28 +18,49 @@ namespace BelroTor
 
         public IMG_Table(Header header)
         {
+            Header = header;
+            Items = new List<IMG_TableItem>();
+            ItemNames = new List<string>();
         }
 
-        public uint GetEOFoffsetBlock() { return 0; }
+        public uint GetEOFoffsetBlock()
+        {
+            UpdateHeader();
+            return Items.Select(item => item.OffsetBlock + (uint)item.UsedBlocks).Concat(new[] { (uint)((Header.Size + Header.TableSize - 1) / IMG_TableItem.BlockSize + 1) }).Max();
+        }
 
-        public uint GetFirstDataOffsetBlock() { return 0; }
+        public uint GetFirstDataOffsetBlock() { return Items.Min(item => item.OffsetBlock); }
 
         public void UpdateHeader()
         {
+            Header.EntryCount = Items.Count;
+            Header.TableSize = Items.Count * ItemSize + ItemNames.Sum(name => name.Length + 1);
         }
 
         public int GetIndexByName(string tmp_name)
         {
-            return 0;
+            return ItemNames.FindIndex(name => string.Compare(name, tmp_name, true) == 0);
         }
 
         public bool Read(BinaryReader br)
         {
+            if (Header.Identifier != Header.EncryptedId || Header.Version != Header.CVersion)
+                return false;
+            for (int i = 0; i < Header.EntryCount; i++)
+            {
+                Items.Add(new IMG_TableItem());
+                Items[i].Read(br);
+            }
+            ItemNames.AddRange(new string(br.ReadChars(Header.TableSize - Header.EntryCount * ItemSize)).Split('\0').Take(Header.EntryCount));
             return true;
         }
 
         public void Write(BinaryWriter bw)
         {
+            UpdateHeader();
+            Header.Write(bw);
+            Items.ForEach(item => item.Write(bw));
+            ItemNames.ForEach(name => bw.Write((name + "\0").ToCharArray()));
         }
     }
 }

@@ -24,17 +24,29 @@ namespace BelroTor
         #region Padding
         public int GetPadding
         {
-            get { return 0; }
-            set { }
+            get { return Padding & 0x7FF; }
+            set { Padding = (short)(Padding & ~0x7FF | value & 0x7FF); }
         }
         #endregion GetPadding
 
         public void Read(BinaryReader br)
         {
+            RSCFlags = br.ReadUInt32();
+            ResourceType = (ResourceType)br.ReadInt32();
+            OffsetBlock = br.ReadUInt32();
+            UsedBlocks = br.ReadInt16();
+            Padding = br.ReadInt16();
+            IsResourceFile = RSCFlags >= 0x40000000;
+            Size = IsResourceFile ? UsedBlocks * BlockSize - GetPadding : (int)RSCFlags;
         }
 
         public void Write(BinaryWriter bw)
         {
+            bw.Write(IsResourceFile ? RSCFlags : (uint)Size);
+            bw.Write((int)ResourceType);
+            bw.Write(OffsetBlock);
+            bw.Write(UsedBlocks);
+            bw.Write(Padding);
         }
     }
 }

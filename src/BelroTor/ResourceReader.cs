@@ -17,11 +17,19 @@ namespace BelroTor
             RSCFlags = 0;
             type = ResourceType.Generic;
             isResource = false;
+            ResourceId = br.BaseStream.Length < 12 ? 0 : br.ReadUInt32();
+            bool swap = ResourceId == RscMagic;
+            isResource = swap || ResourceId == RscMagicSwapped;
+            if (isResource)
+            {
+                type = (ResourceType)(swap ? SwapBytes(br.ReadUInt32()) : br.ReadUInt32());
+                RSCFlags = swap ? SwapBytes(br.ReadUInt32()) : br.ReadUInt32();
+            }
         }
 
         private static uint SwapBytes(uint a)
         {
-            return 0;
+            return a >> 24 | a >> 8 & 0xFF00 | a << 8 & 0xFF0000 | a << 24;
         }
     }
 }

@@ -11,6 +11,9 @@ namespace BelroTor
         /// </summary>
         public XOutput(string message, string otherinfo, bool isException)
         {
+            Message = message;
+            OtherInfo = otherinfo;
+            IsException = isException;
         }
     }
 }
