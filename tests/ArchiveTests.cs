@@ -45,6 +45,7 @@ public class ArchiveTests
         byte[] a = Get(0);
         string[] paths = Enumerable.Range(0, 12).Select(i => Put(new string('n', 200) + i, a)).Concat(new[] { Put("m2", Get(1)), Put("t2", Get(3)) }).ToArray();
         img.Add(paths, true, pb);
+        Assert.Equal(14, pb.Value);
         Reopen(img.Table.ItemNames.ToArray());
         Assert.Equal(a, Get(0));
         Assert.Equal(new[] { 0xC0000123u, 0x80000042u }, img.Table.Items.Skip(16).Select(item => item.RSCFlags));
@@ -55,14 +56,13 @@ public class ArchiveTests
     {
         byte[] b = Get(2);
         img.Replace(new[] { Put("x2", b) }, new[] { "a" }, true, pb);
-        img.Rename(new[] { "b" }, new[] { "c" }, true, pb);
+        img.Rename(new[] { "B" }, new[] { "c" }, true, pb);
         img.Delete(new[] { "m" }, true);
         Reopen("a", "c", "t");
-        long size = new FileInfo("t.img").Length;
         img.Rebuild(4096, pb);
         Reopen("a", "c", "t");
         Assert.Equal(b.Concat(b), Get(0).Concat(Get(1)));
-        Assert.True(new FileInfo("t.img").Length < size);
+        Assert.Equal(8 * 2048, new FileInfo("t.img").Length);
         Assert.True(img.Table.Items[0].OffsetBlock * 2048 >= 74 + 4096);
     }
 
