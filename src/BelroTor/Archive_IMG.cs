@@ -161,11 +161,12 @@ namespace BelroTor
         public BelroTor.XOutput Delete(string[] tmp_fileNames, bool tmp_doValidate)
         {
             XOutput output = tmp_doValidate ? Validate_Delete(tmp_fileNames, null) : null;
-            foreach (string name in output == null ? tmp_fileNames : new string[0])
-            {
-                Table.Items.RemoveAt(Table.GetIndexByName(name));
-                Table.ItemNames.RemoveAt(Table.GetIndexByName(name));
-            }
+            if (output == null)
+                foreach (string name in tmp_fileNames)
+                {
+                    Table.Items.RemoveAt(Table.GetIndexByName(name));
+                    Table.ItemNames.RemoveAt(Table.GetIndexByName(name));
+                }
             return Run(output, 0, null, null);
         }
 
