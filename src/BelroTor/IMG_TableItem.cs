@@ -27,7 +27,7 @@ namespace BelroTor
             get { return Padding & 0x7FF; }
             set { Padding = (short)(Padding & ~0x7FF | value & 0x7FF); }
         }
-        #endregion GetPadding
+        #endregion Padding
 
         public void Read(BinaryReader br)
         {
