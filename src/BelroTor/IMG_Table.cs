@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using System.Collections.Generic;
 
 namespace BelroTor
